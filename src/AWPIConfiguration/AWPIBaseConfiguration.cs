@@ -1,0 +1,13 @@
+namespace SelvoVan.AWPIConfiguration.AWPIBaseConfiguration
+{
+    public class AWPIBaseConfiguration
+    {
+        private string name;
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace SelvoVan.CommonXmlObjects
+{
+    public delegate void ReceivedObjectEvent(object receivedObject);
+}

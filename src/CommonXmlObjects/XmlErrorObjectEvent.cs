@@ -1,0 +1,6 @@
+using System;
+
+namespace SelvoVan.CommonXmlObjects
+{
+    public delegate void XmlErrorObjectEvent(Exception xmlError);
+}
