@@ -1,0 +1,8 @@
+using SelvoVan.AWPIConfiguration.AWPIClientConfiguration;
+
+namespace SelvoVan.AWPI.AWPIExample
+{
+    public class ExampleClientConfiguration : AWPIClientConfiguration
+    {
+    }
+}

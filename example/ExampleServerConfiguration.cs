@@ -1,0 +1,8 @@
+using SelvoVan.AWPIConfiguration.AWPIServerConfiguration;
+
+namespace SelvoVan.AWPI.AWPIExample
+{
+    public class ExampleServerConfiguration : AWPIServerConfiguration
+    {
+    }
+}
