@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Security.Policy;

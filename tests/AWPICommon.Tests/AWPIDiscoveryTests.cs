@@ -125,9 +125,9 @@ namespace SelvoVan.AWPI.AWPICommon.Tests
         {
             AWPIServerConfiguration configuration = new AWPIServerConfiguration();
             configuration.Name = name;
-            Listener listener = new Listener();
-            listener.UniqueId = listenerUniqueId;
-            configuration.Listeners.Add(listener);
+            Listener serverListener = new Listener();
+            serverListener.UniqueId = listenerUniqueId;
+            configuration.Listeners.Add(serverListener);
             return configuration;
         }
 
