@@ -178,7 +178,7 @@ namespace SelvoVan.AWPI.AWPICommon
             // Clients are built first because each server is wired to clients that already exist
             // in the list.
             GetAWPIClients(alarmWatchServerConfig.AWPIClients, awpiClients);
-            GetAWPISServers(alarmWatchServerConfig.AWPIServers, awpiServers, awpiClients);
+            GetAWPIServers(alarmWatchServerConfig.AWPIServers, awpiServers, awpiClients);
 
             if (awpiServers.Count <= 0)
             {
@@ -186,7 +186,7 @@ namespace SelvoVan.AWPI.AWPICommon
             }
         }
 
-        private static void GetAWPISServers(List<AWPIServerConfiguration> awpiServerConfiguration, List<AWPIServer.AWPIServer> awpiServers, List<AWPIClient.AWPIClient> awpiClients)
+        private static void GetAWPIServers(List<AWPIServerConfiguration> awpiServerConfiguration, List<AWPIServer.AWPIServer> awpiServers, List<AWPIClient.AWPIClient> awpiClients)
         {
             if (awpiServerConfiguration.Count <= 0)
             {
