@@ -1,5 +1,4 @@
 using System;
-using SelvoVan.AWPI.AWPICommon;
 using SelvoVan.AWPI.AWPIServer;
 using SelvoVan.AWPIConfiguration.AWPIBaseConfiguration;
 using SelvoVan.AWPIConfiguration.AWPIServerConfiguration;
